@@ -28,13 +28,11 @@ public class Enemy : Entity
     }
 
     /// <summary>
-    /// The done callback is passed into the chosen action and also called here straight after, so
-    /// callers can receive it more than once for one turn.
+    /// The done callback is passed into the chosen action, which calls it once after its message.
     /// </summary>
     public void TakeAction(Player player, UnityAction done)
     {
         DecideAction(player, done);
-        done();
     }
 
     void DecideAction(Player player, UnityAction done)

@@ -164,6 +164,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void SwitchScene(SceneState s)
     {
+        _state = s;
         switch (s)
         {
             case SceneState.Main:
