@@ -164,8 +164,10 @@ namespace UnityEngine
             {
                 var words = line.Trim().Split(' ', 2);
                 var arg = words.Length > 1 ? words[1].Trim() : "";
-                if (words[0] == "click" && Click(arg)) { }
-                else if (words[0] == "click") { Console.WriteLine("No active object named " + arg); }
+                if (words[0] == "click")
+                {
+                    if (!Click(arg)) { Console.WriteLine("No active object named " + arg); }
+                }
                 else if (words[0] == "key" && Enum.TryParse<KeyCode>(arg, out var k)) { Key(k); }
                 else if (words[0] == "wait" && float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var s)) { Wait(s); }
                 else if (words[0] == "look") { Look(); }
