@@ -55,10 +55,7 @@ namespace UnityEngine
             loading = true;
             SceneManager.scenes[scene]();
             loading = false;
-            foreach (var g in objects.ToArray().Where(g => g.activeInHierarchy))
-            {
-                foreach (var b in g.comps.OfType<MonoBehaviour>().ToArray()) { b.Enable(true); }
-            }
+            foreach (var g in objects.Where(g => g.transform.parent == null && g.activeSelf).ToArray()) { g.Changed(true); }
         }
 
         static void Kill(GameObject g)

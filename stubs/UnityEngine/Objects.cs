@@ -99,13 +99,15 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => activeSelf && ParentActive;
+
+        bool ParentActive => transform.parent == null || transform.parent.gameObject.activeInHierarchy;
 
         public void SetActive(bool value)
         {
             if (activeSelf == value) { return; }
             activeSelf = value;
-            if (!Engine.loading && (transform.parent == null || transform.parent.gameObject.activeInHierarchy)) { Changed(value); }
+            if (!Engine.loading && ParentActive) { Changed(value); }
         }
 
         // OnEnable or OnDisable (Awake the first time) for this object and its active children.
