@@ -38,13 +38,11 @@ public class MapLocation : MonoBehaviour
     public void OnMouseDown()
     {
         if (GameManager.Instance.BlockInput()) { return; }
-        if (ToUnlock > 0)
+        // The map changes only when the move is accepted.
+        if (MapManager.Instance.TryToMoveToLocation(this) && ToUnlock > 0)
         {
-            // The map changes before the move is checked, so clicking an unreachable node still
-            // changes it.
             MapManager.Instance.TransformMap(ToUnlock);
         }
-        MapManager.Instance.TryToMoveToLocation(this);
     }
 
     void OnDrawGizmos()

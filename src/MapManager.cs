@@ -71,7 +71,7 @@ public class MapManager : MonoBehaviour
         }
     }
 
-    public void TryToMoveToLocation(MapLocation loc)
+    public bool TryToMoveToLocation(MapLocation loc)
     {
         // Only neighbours of the current node are accepted, and any request made during a move is
         // rejected.
@@ -86,10 +86,12 @@ public class MapManager : MonoBehaviour
                 GameManager.Instance.DoBattle(enemy, loc.Type);
             }
             ));
+            return true;
         }
         else
         {
             Debug.LogError("Not accessible");
+            return false;
         }
     }
 

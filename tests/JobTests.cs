@@ -125,12 +125,13 @@ public class JobTests
     }
 
     [Fact]
-    public void MapChangeShowsOneOverlayAndPlaysItsFade()
+    public void MapChangeShowsOneOverlayAndPlaysItsFadeOnlyForAnAcceptedMove()
     {
         StartGame();
-        Engine.Click("Peak");
-        Assert.True(Game.Map.MapDirty3.activeSelf);
+        Game.Map.TransformMap(3);
+        Engine.Click("Desert");
         Engine.Click("Tundra");
+        Engine.Click("Meadow");
         Assert.False(Game.Map.MapDirty3.activeSelf);
         Assert.True(Game.Map.MapDirty2.activeSelf);
         Assert.Equal("Fade", Game.Map.MapDirty2.GetComponent<Animator>().State);
