@@ -23,10 +23,10 @@ public class InfoMeter : MonoBehaviour
         float hp = 1f;
         // A maximum of 0 shows a full bar instead of dividing by zero; e.g. 30 of 40 HP scales the
         // fill to 0.75.
-        if (e.Stat.HP != 0) { hp = ((float)e.HP) / (float)e.Stat.HP; }
+        if (e.Stat.HP != 0) { hp = (float)e.HP / e.Stat.HP; }
         
         float mp = 1f;
-        if (e.Stat.MP != 0) { mp = ((float)e.MP) / (float)e.Stat.MP; }
+        if (e.Stat.MP != 0) { mp = (float)e.MP / e.Stat.MP; }
 
         HpFill.transform.localScale = new Vector3(hp, 1, 1);
         MpFill.transform.localScale = new Vector3(mp, 1, 1);
