@@ -34,8 +34,7 @@ public class Player : Entity
     /// </summary>
     public Item GetItem()
     {
-        var n = UnityEngine.Random.Range(0, Items.Count);
-        return Items[n];
+        return Items[UnityEngine.Random.Range(0, Items.Count)];
     }
 
 }

@@ -46,12 +46,10 @@ public class TypingText : MonoBehaviour
 
     IEnumerator Type(string message, float delay, UnityAction done)
     {
-        var characters = message.Length;
         // Shows prefixes of growing length, so the text appears one character at a time.
-        for (var i = 1; i <= characters; i++)
+        for (var i = 1; i <= message.Length; i++)
         {
-            var s = message.Substring(0, i);
-            _text.text = s;
+            _text.text = message.Substring(0, i);
             yield return new WaitForSeconds(delay);
         }
         done();
