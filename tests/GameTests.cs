@@ -10,11 +10,11 @@ using static Enemy.EnemyAction;
 // The engine's state is static: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     readonly StringWriter _log = new StringWriter();
 
-    public JobTests()
+    public GameTests()
     {
         Console.SetOut(_log);
         SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
